@@ -134,6 +134,8 @@ namespace PlayersRunner
 
         private void btnStart_Click(object sender, EventArgs e)
         {
+            // What an earlier Start ran is stopped first, so none of it runs on untracked.
+            btnStop_Click(sender, e);
             pcsServer =  CreateProcess(SERVERPROCESS, "", Application.StartupPath + "\\" + SERVERPROCESSDIR);
 
             // The server is started first and given this pause before any player is launched.
@@ -149,9 +151,14 @@ namespace PlayersRunner
             if (pcsServer == null)
                 return;
 
-            pcsServer.Kill();
-            // Blocks the form until the server has exited.
+            if (!pcsServer.HasExited)
+                pcsServer.Kill();
+            // Blocks the form until the server has exited, then kills every player.
             pcsServer.WaitForExit();
+            foreach (List<Process> list in new List<Process>[] { players, opponents })
+                foreach (Process p in list)
+                    if (!p.HasExited)
+                        p.Kill();
         }
     }
 }

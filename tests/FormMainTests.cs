@@ -25,15 +25,16 @@ namespace PlayersRunner.Tests
 
         public void Dispose()
         {
-            foreach (Process p in Tracked().Concat(Process.GetProcessesByName("rcssserver")))
+            foreach (Process p in new[] { "rcssserver", "player", "goalie", "coach" }.SelectMany(Process.GetProcessesByName))
                 if (!p.HasExited)
                     p.Kill();
             form.Dispose();
         }
 
-        private T Field<T>(string name)
+        private T Field<T>(string name, Form owner = null)
         {
-            return (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            owner = owner ?? form;
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         private string[] Started(string list)
@@ -150,6 +151,29 @@ namespace PlayersRunner.Tests
             Assert.Empty(Process.GetProcessesByName("rcssserver"));
             Assert.Equal(24, Tracked().Count());
             Assert.All(Tracked(), p => Assert.True(p.HasExited));
+        }
+
+        [Fact]
+        public void EarlierWindowStopsTheServerAndPlayersOfEachStartOnceOrTwice()
+        {
+            using (Form1 earlier = new Form1())
+            {
+                earlier.Show();
+                List<Process> started = new List<Process>();
+                for (int round = 0; round < 2; round++)
+                {
+                    Field<Button>("btnStart", earlier).PerformClick();
+                    started.Add(Field<Process>("pcsServer", earlier));
+                    started.AddRange(Field<List<Process>>("players", earlier).Concat(Field<List<Process>>("opponents", earlier)));
+                }
+
+                Assert.Single(Process.GetProcessesByName("rcssserver"));
+                Field<Button>("btnStop", earlier).PerformClick();
+                Field<Button>("btnStop", earlier).PerformClick();
+
+                Assert.Equal(46, started.Count);
+                Assert.All(started, p => Assert.True(p.WaitForExit(5000)));
+            }
         }
 
         [Fact]
