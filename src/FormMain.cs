@@ -137,10 +137,12 @@ namespace PlayersRunner
 
         private void LoadConfig(string filename, List<Process> list)
         {
-            // The list is cleared before it is refilled, so processes started by an earlier Start
-            // stop being tracked and are not reached by KillConfig.
+            // Processes started by an earlier Start are killed before the list is refilled.
             if (list != null)
+            {
+                KillConfig(list);
                 list.Clear();
+            }
             IniFile file = new IniFile(filename);
             string team = file.IniReadValue(GENERAL, TEAMNAME);
             string host = file.IniReadValue(GENERAL, HOSTNAME);
@@ -291,10 +293,11 @@ namespace PlayersRunner
                 RunServer();
             else if (MessageBox.Show("Server is already running!\nTerminate?", "Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                // The server is killed without waiting for it to exit, and the new one starts at
-                // once. If the user answers No, the running server is kept and the teams still
-                // start.
-                ServerProcess().Kill();
+                // The new server starts once the old one has exited. If the user answers No, the
+                // running server is kept and the teams still start.
+                Process old = ServerProcess();
+                old.Kill();
+                old.WaitForExit();
                 RunServer();
             }
             LoadConfig(txbTeammates.Text, this.players);
